@@ -1,0 +1,119 @@
+using System;
+using System.Net.Http;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading.Tasks;
+using BelmeMex.Model;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Diagnostics;
+
+namespace BelmeMex.Services
+{
+    public class MockDataStore : IDataStore<NewItemPage>
+    {
+        readonly List<NewItemPage> items;
+        HttpClient httpClient;
+
+        public MockDataStore()
+        {
+            items = new List<NewItemPage>();
+        }
+
+        public async Task<bool> AddItemAsync(NewItemPage item)
+        {
+            httpClient = new HttpClient();
+
+            string url = "http://192.168.1.8:9090/add_organization";
+
+            var request = new HttpRequestMessage(HttpMethod.Post, url);
+            request.Headers.Add("OrgName", item.OrgName);
+
+            request.Headers.Add("email", item.email);
+            request.Headers.Add("pwd", item.pwd);
+            request.Headers.Add("source", "WEB");
+            request.Headers.Add("issueFlag", item.issueFlag);
+            request.Headers.Add("reuseFlag", item.reuseFlag);
+            request.Headers.Add("key_desc", item.key_desc);
+
+            request.Content = new StringContent("", Encoding.UTF8, "application/json");
+            var response = await httpClient.SendAsync(request);
+
+            using (var content = response.Content)
+            {
+                string message = await response.Content.ReadAsStringAsync();
+                Debug.WriteLine("isActivateKeyResponce>>" + message);
+                if (await content.ReadAsStringAsync() != null)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        public async Task<bool> AddLoginItemAsync(NewLoginPage newLoginPageitem)
+        {
+            httpClient = new HttpClient();
+
+            string url = "http://192.168.1.3:5000/login";
+
+            var request = new HttpRequestMessage(HttpMethod.Post, url);
+            request.Headers.Add("EMAIL", newLoginPageitem.email);
+
+            request.Headers.Add("PWD", newLoginPageitem.pwd);
+
+            request.Content = new StringContent("", Encoding.UTF8, "application/json");
+            var response = await httpClient.SendAsync(request);
+
+            using (var content = response.Content)
+            {
+                string message = await response.Content.ReadAsStringAsync();
+                Debug.WriteLine("add"+message);
+
+                    dynamic data = JsonSerializer.Deserialize<dynamic>(message);
+                    if (data != null)
+                    {
+                        if (true == Convert.ToBoolean(data.GetProperty("Data").GetProperty("login").GetBoolean()) && true == Convert.ToBoolean(data.GetProperty("Data").GetProperty("isTrial").GetBoolean()))
+                        {
+                            return true;
+                        }
+                    }
+
+                return false;
+
+            }
+        }
+
+        public async Task<IEnumerable<NewItemPage>> GetItemsAsync(bool forceRefresh = false)
+        {
+            await Task.Delay(100);
+
+            httpClient = new System.Net.Http.HttpClient();
+
+            var request = new HttpRequestMessage(HttpMethod.Get, "http://192.168.1.8:9090/get_organization");
+            request.Headers.Add("email", "user@mail.example");
+            request.Headers.Add("pwd", "<password>");
+            var response = await httpClient.SendAsync(request);
+            using (var content = response.Content)
+            {
+                string str = await response.Content.ReadAsStringAsync();
+
+                var employess = JsonSerializer.Deserialize<List<NewItemPage>>(str);
+
+                if (employess.Count > 0)
+                {
+                    foreach (NewItemPage users in employess)
+                    {
+                        items.Add(users);
+                    }
+                }
+
+            }
+
+            return items;
+
+
+        }
+    }
+}
