@@ -21,7 +21,7 @@ namespace BelmeMex
             // calls can use relative paths.
             serviceCollection.AddHttpClient<IApiService, ApiService>(c =>
             {
-                c.BaseAddress = new Uri("https://dapi.portal.example/");
+                c.BaseAddress = new Uri(Utilities.ApiUrl);
                 c.DefaultRequestHeaders.Add("Accept", "application/json");
             });
             serviceCollection.AddTransient<LoginViewModel>();

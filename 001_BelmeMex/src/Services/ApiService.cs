@@ -1,4 +1,4 @@
-using BelmeMex.Models;
+using BelmeMex.Model;
 using BelmeMex.Repositories;
 using System;
 using System.Collections.Generic;

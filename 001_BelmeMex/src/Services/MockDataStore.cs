@@ -24,7 +24,7 @@ namespace BelmeMex.Services
         {
             httpClient = new HttpClient();
 
-            string url = "http://192.168.1.8:9090/add_organization";
+            string url = Utilities.OrgUrl + "/add_organization";
 
             var request = new HttpRequestMessage(HttpMethod.Post, url);
             request.Headers.Add("OrgName", item.OrgName);
@@ -56,7 +56,7 @@ namespace BelmeMex.Services
         {
             httpClient = new HttpClient();
 
-            string url = "http://192.168.1.3:5000/login";
+            string url = Utilities.LoginUrl + "/login";
 
             var request = new HttpRequestMessage(HttpMethod.Post, url);
             request.Headers.Add("EMAIL", newLoginPageitem.email);
@@ -91,7 +91,7 @@ namespace BelmeMex.Services
 
             httpClient = new System.Net.Http.HttpClient();
 
-            var request = new HttpRequestMessage(HttpMethod.Get, "http://192.168.1.8:9090/get_organization");
+            var request = new HttpRequestMessage(HttpMethod.Get, Utilities.OrgUrl + "/get_organization");
             request.Headers.Add("email", "user@mail.example");
             request.Headers.Add("pwd", "<password>");
             var response = await httpClient.SendAsync(request);

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace BelmeMex.CustomRenderer
+{
+    public class MyEntry : Entry
+    {
+    }
+}

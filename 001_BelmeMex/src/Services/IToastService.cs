@@ -1,0 +1,7 @@
+namespace BelmeMex.Services
+{
+    public interface IToastService
+    {
+        void ShowToastShort(string message);
+    }
+}

@@ -1,0 +1,7 @@
+namespace BelmeMex.Services
+{
+    public interface IUtilities
+    {
+        bool IsConnectedToSSID(string ssid);
+    }
+}
