@@ -12,6 +12,8 @@ namespace Xamarin.Essentials
 {
     public static class SecureStorage
     {
+        static readonly object fileLock = new object();
+
         static string FilePath => Path.Combine(Environment.GetEnvironmentVariable("STANDIN_STORAGE_DIR")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BelmeMex"), "securestorage.json");
 
@@ -21,16 +23,21 @@ namespace Xamarin.Essentials
 
         public static Task<string> GetAsync(string key)
         {
-            Load().TryGetValue(key, out string value);
+            string value;
+            lock (fileLock)
+                Load().TryGetValue(key, out value);
             return Task.FromResult(value);
         }
 
         public static Task SetAsync(string key, string value)
         {
-            var values = Load();
-            values[key] = value;
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            lock (fileLock)
+            {
+                var values = Load();
+                values[key] = value;
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            }
             return Task.CompletedTask;
         }
     }

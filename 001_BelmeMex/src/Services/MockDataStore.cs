@@ -72,7 +72,7 @@ namespace BelmeMex.Services
                 Debug.WriteLine("add"+message);
 
                     dynamic data = JsonSerializer.Deserialize<dynamic>(message);
-                    if (data != null)
+                    if ((object)data != null)
                     {
                         if (true == Convert.ToBoolean(data.GetProperty("Data").GetProperty("login").GetBoolean()) && true == Convert.ToBoolean(data.GetProperty("Data").GetProperty("isTrial").GetBoolean()))
                         {
