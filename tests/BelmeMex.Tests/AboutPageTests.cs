@@ -17,7 +17,7 @@ namespace BelmeMex.Tests
             Start();
             await SecureStorage.SetAsync("apikey", "stored-key");
             Start(fresh: false);
-            return Find<WebView>(ShownPage, "webView");
+            return ShownPage.FindByName<WebView>("webView");
         }
 
         [Fact]
@@ -41,7 +41,7 @@ namespace BelmeMex.Tests
 
             Connectivity.NetworkAccess = NetworkAccess.None;
             webView.Source = "https://portal.example/Academy/Courses?ATId=2002";
-            Assert.Equal("No Internet", Find<Label>(ShownPage, "loadingLable").Text);
+            Assert.Equal("No Internet", ShownPage.FindByName<Label>("loadingLable").Text);
             Assert.Equal(Dashboard, await SecureStorage.GetAsync("lastURL"));
         }
 

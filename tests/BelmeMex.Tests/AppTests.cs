@@ -35,9 +35,9 @@ namespace BelmeMex.Tests
             Assert.IsType<DeviceConfigurationPage>(device);
             foreach (Page page in new[] { login, device })
             {
-                var password = Find<MyEntry>(page, "password");
-                var hide = Find<SvgCachedImage>(page, "password_hide");
-                var show = Find<SvgCachedImage>(page, "password_show");
+                var password = page.FindByName<MyEntry>("password");
+                var hide = page.FindByName<SvgCachedImage>("password_hide");
+                var show = page.FindByName<SvgCachedImage>("password_show");
                 Assert.True(password.IsPassword && hide.IsVisible && !show.IsVisible);
                 Tap(hide);
                 Assert.True(!password.IsPassword && !hide.IsVisible && show.IsVisible);

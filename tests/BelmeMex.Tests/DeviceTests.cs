@@ -25,16 +25,21 @@ namespace BelmeMex.Tests
 
         static string Text(Page page, string name)
         {
-            return Find<Entry>(page, name).Text;
+            return page.FindByName<Entry>(name).Text;
+        }
+
+        static SvgCachedImage Icon(Page page, string name)
+        {
+            return page.Descendants().OfType<SvgCachedImage>()
+                .First(image => ((UriImageSource)image.Source).Uri.ToString().Contains(name, StringComparison.OrdinalIgnoreCase));
         }
 
         [Fact]
         public void QrResultsFillTheFieldsAndStopTheScanner()
         {
             var page = OpenFromLoginPage();
-            var scanner = Find<ZXingScannerView>(page, "scannerView");
-            var qrIcon = page.Descendants().OfType<SvgCachedImage>()
-                .First(image => ((UriImageSource)image.Source).Uri.ToString().Contains("icon_qr", StringComparison.OrdinalIgnoreCase));
+            var scanner = page.FindByName<ZXingScannerView>("scannerView");
+            var qrIcon = Icon(page, "icon_qr");
 
             foreach (string payload in new[] { "WIFI:S:HomeNet;T:WPA;P:s3cret;;", Serial + ",https://portal.example/k", "hello" })
             {
@@ -54,11 +59,11 @@ namespace BelmeMex.Tests
         {
             Store.RouterSsid = Store.RouterPassword = "";
             var page = OpenFromLoginPage();
-            Find<NumericEntry>(page, "GISNo").Text = "8001-2400-1563-0042";
-            Find<MyEntry>(page, "SSID").Text = "HomeNet";
-            Find<MyEntry>(page, "password").Text = "s3cret";
-            var frame = Find<Frame>(page, "activityIndicatorFram");
-            var error = Find<Label>(page, "activityIndicatorError");
+            page.FindByName<NumericEntry>("GISNo").Text = "8001-2400-1563-0042";
+            page.FindByName<MyEntry>("SSID").Text = "HomeNet";
+            page.FindByName<MyEntry>("password").Text = "s3cret";
+            var frame = page.FindByName<Frame>("activityIndicatorFram");
+            var error = page.FindByName<Label>("activityIndicatorError");
 
             Environment.SetEnvironmentVariable("STANDIN_WIFI_SSID", "CafeGuest");
             Tap(page, "CONFIGURE");
@@ -82,7 +87,7 @@ namespace BelmeMex.Tests
         }
 
         [Fact]
-        public async Task ShowButtonsReadTheDeviceAndFactoryResetForgetsTheRouter()
+        public async Task ButtonsReadTheDeviceFactoryResetForgetsTheRouterAndInfoOpensTheVideo()
         {
             Store.RouterSsid = "Office";
             Store.RouterPassword = "0ff1ce";
@@ -96,6 +101,8 @@ namespace BelmeMex.Tests
             await WaitUntil(() => Text(page, "password") == "0ff1ce");
             Tap(page, "Factory Reset");
             await WaitUntil(() => Store.RouterSsid == "" && Store.RouterPassword == "");
+            Tap(Icon(page, "icon_info"));
+            Assert.Contains("Open: https://", Output);
         }
     }
 }

@@ -75,10 +75,5 @@ namespace BelmeMex.Tests
                 element = element.Parent;
             Tap((View)element);
         }
-
-        public static T Find<T>(Page page, string name)
-        {
-            return page.FindByName<T>(name);
-        }
     }
 }

@@ -17,8 +17,8 @@ namespace BelmeMex.Tests
     {
         static void EnterAndTapLogin(string username, string password)
         {
-            Find<MyEntry>(ShownPage, "username").Text = username;
-            Find<MyEntry>(ShownPage, "password").Text = password;
+            ShownPage.FindByName<MyEntry>("username").Text = username;
+            ShownPage.FindByName<MyEntry>("password").Text = password;
             Tap(ShownPage, "LOGIN");
         }
 

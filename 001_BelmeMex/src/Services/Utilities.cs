@@ -14,7 +14,7 @@ namespace BelmeMex.Services
     {
         public static bool isProduction = true;
         public static string lastError = "";
-        static readonly HttpClient deviceClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+        static readonly HttpClient deviceClient = new HttpClient();
 
         public static string ApiUrl => Setting("BELMEMEX_API_URL", "https://dapi.portal.example/");
         public static string OrgUrl => Setting("BELMEMEX_ORG_URL", "http://192.168.1.8:9090");

@@ -4,9 +4,5 @@ namespace BelmeMex.Views
 {
     public class ForgotPasswordPage : ContentPage
     {
-        public ForgotPasswordPage()
-        {
-            Title = "Forgot Password";
-        }
     }
 }
