@@ -1,5 +1,6 @@
 using BelmeMex.Services;
 using BelmeMex.Views;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -12,7 +13,7 @@ namespace BelmeMex
             InitializeComponent();
             DependencyService.Register<MockDataStore>();
             Startup.ConfigureServices();
-            retriveKey();
+            retriveKey().Wait();
             if (!string.IsNullOrEmpty(SessionDetails.GetInstance().apikey))
             {
                 MainPage = new AppShell();
@@ -23,12 +24,12 @@ namespace BelmeMex
             }
         }
 
-        private async void retriveKey()
+        private async Task retriveKey()
         {
             try
             {
                 SessionDetails sessionDetails = SessionDetails.GetInstance();
-                var result = await Xamarin.Essentials.SecureStorage.GetAsync("apikey");
+                var result = await Xamarin.Essentials.SecureStorage.GetAsync("apikey").ConfigureAwait(false);
                 sessionDetails.apikey = result;
             }
             catch 

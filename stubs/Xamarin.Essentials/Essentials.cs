@@ -21,12 +21,16 @@ namespace Xamarin.Essentials
             ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
             : new Dictionary<string, string>();
 
+        /// <summary>Answers on another thread, as the device's keystore read does.</summary>
         public static Task<string> GetAsync(string key)
         {
-            string value;
-            lock (fileLock)
-                Load().TryGetValue(key, out value);
-            return Task.FromResult(value);
+            return Task.Run(() =>
+            {
+                string value;
+                lock (fileLock)
+                    Load().TryGetValue(key, out value);
+                return value;
+            });
         }
 
         public static Task SetAsync(string key, string value)

@@ -38,6 +38,7 @@ namespace BelmeMex.Tests
             var webView = await StartSignedIn();
             webView.Source = "https://evilportal.example/";
             Assert.Contains("Toast: This link will not work here", Output);
+            Assert.True(webView.IsVisible && !ShownPage.FindByName<StackLayout>("loadingScreen").IsVisible);
 
             Connectivity.NetworkAccess = NetworkAccess.None;
             webView.Source = "https://portal.example/Academy/Courses?ATId=2002";
@@ -60,6 +61,7 @@ namespace BelmeMex.Tests
 
             webView.Source = "https://portal.example/Home";
             webView.Source = "https://portal.example/Home/Index";
+            await WaitUntil(() => scripts.Count > 0);
             string script = Assert.Single(scripts);
             Assert.Contains("UserName", script);
             Assert.Contains("value=" + JsonSerializer.Serialize("demo\"user"), script);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BelmeMex.Droid;
 using Microsoft.Extensions.DependencyInjection;
@@ -43,8 +44,51 @@ namespace BelmeMex.Tests
                 Directory.Delete(storageDir, true);
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             output.GetStringBuilder().Clear();
-            new MainActivity().PerformCreate(null);
+            var context = new StartContext();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                new MainActivity().PerformCreate(null);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+            if (!SpinWait.SpinUntil(() => context.Idle, 10000))
+                throw new TimeoutException();
             return Application.Current;
+        }
+
+        /// <summary>
+        /// Plays the UI thread's context for a start: counts the async void work it begins (such as
+        /// reading storage, then loading the WebView), so Start returns once that work is done.
+        /// </summary>
+        class StartContext : SynchronizationContext
+        {
+            int pending;
+
+            public bool Idle => Volatile.Read(ref pending) == 0;
+
+            public override void OperationStarted() => Interlocked.Increment(ref pending);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref pending);
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    SetSynchronizationContext(this);
+                    try
+                    {
+                        callback(state);
+                    }
+                    finally
+                    {
+                        SetSynchronizationContext(null);
+                    }
+                });
+            }
         }
 
         public static Page ShownPage => Application.Current.MainPage is NavigationPage navigation

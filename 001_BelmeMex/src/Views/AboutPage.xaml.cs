@@ -67,6 +67,9 @@ namespace BelmeMex.Views
             if (ShouldBlockUrl(e.Url))
             {
                 e.Cancel = true;
+                loadingScreen.IsVisible = false;
+                webView.IsVisible = true;
+                loadingActivity.IsRunning = false;
                 DependencyService.Get<IToastService>().ShowToastShort("This link will not work here");
             }
         }
