@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -12,7 +13,7 @@ namespace BelmeMex.Tests
     public class DataStoreTests
     {
         [Fact]
-        public async Task AddedOrganisationsOfTheAccountAreListedWithAllFields()
+        public async Task AddedOrganisationsOfTheAccountAreListedOnceWithAllFieldsAndAnErrorIsNoSuccess()
         {
             Start();
             var store = DependencyService.Get<IDataStore<NewItemPage>>();
@@ -27,6 +28,18 @@ namespace BelmeMex.Tests
             var listed = (await store.GetItemsAsync()).Select(item => JsonSerializer.Serialize(item)).ToList();
             foreach (var organisation in added)
                 Assert.Contains(JsonSerializer.Serialize(organisation), listed);
+            Assert.Equal(listed.Count, (await store.GetItemsAsync()).Count());
+
+            string orgUrl = Utilities.OrgUrl;
+            Environment.SetEnvironmentVariable("BELMEMEX_ORG_URL", orgUrl + "/missing");
+            try
+            {
+                Assert.False(await store.AddItemAsync(added[0]));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BELMEMEX_ORG_URL", orgUrl);
+            }
         }
 
         [Fact]

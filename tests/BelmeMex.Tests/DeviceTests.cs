@@ -41,7 +41,7 @@ namespace BelmeMex.Tests
             var scanner = page.FindByName<ZXingScannerView>("scannerView");
             var qrIcon = Icon(page, "icon_qr");
 
-            foreach (string payload in new[] { "WIFI:S:HomeNet;T:WPA;P:s3cret;;", Serial + ",https://portal.example/k", "hello" })
+            foreach (string payload in new[] { "WIFI:S:HomeNet;T:WPA;P:s3:cret;;", Serial + ",https://portal.example/k", "hello" })
             {
                 Tap(qrIcon);
                 Assert.True(scanner.IsVisible && scanner.IsAnalyzing);
@@ -49,7 +49,7 @@ namespace BelmeMex.Tests
                 Assert.False(scanner.IsVisible || scanner.IsAnalyzing);
             }
             Assert.Equal("HomeNet", Text(page, "SSID"));
-            Assert.Equal("s3cret", Text(page, "password"));
+            Assert.Equal("s3:cret", Text(page, "password"));
             Assert.Equal("8001-2400-1563-0042", Text(page, "GISNo"));
             Assert.Contains("Toast: Invalid QR Code", Output);
         }

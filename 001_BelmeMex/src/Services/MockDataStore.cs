@@ -22,7 +22,7 @@ namespace BelmeMex.Services
 
         public async Task<bool> AddItemAsync(NewItemPage item)
         {
-            httpClient = new HttpClient();
+            httpClient = httpClient ?? new HttpClient();
 
             string url = Utilities.OrgUrl + "/add_organization";
 
@@ -43,7 +43,7 @@ namespace BelmeMex.Services
             {
                 string message = await response.Content.ReadAsStringAsync();
                 Debug.WriteLine("isActivateKeyResponce>>" + message);
-                if (await content.ReadAsStringAsync() != null)
+                if (response.IsSuccessStatusCode)
                 {
                     return true;
                 }
@@ -54,7 +54,7 @@ namespace BelmeMex.Services
 
         public async Task<bool> AddLoginItemAsync(NewLoginPage newLoginPageitem)
         {
-            httpClient = new HttpClient();
+            httpClient = httpClient ?? new HttpClient();
 
             string url = Utilities.LoginUrl + "/login";
 
@@ -89,7 +89,7 @@ namespace BelmeMex.Services
         {
             await Task.Delay(100);
 
-            httpClient = new System.Net.Http.HttpClient();
+            httpClient = httpClient ?? new System.Net.Http.HttpClient();
 
             var request = new HttpRequestMessage(HttpMethod.Get, Utilities.OrgUrl + "/get_organization");
             request.Headers.Add("email", "user@mail.example");
@@ -101,6 +101,7 @@ namespace BelmeMex.Services
 
                 var employess = JsonSerializer.Deserialize<List<NewItemPage>>(str);
 
+                items.Clear();
                 if (employess.Count > 0)
                 {
                     foreach (NewItemPage users in employess)

@@ -31,7 +31,14 @@ namespace BelmeMex.Views
             sessionLoginAttempeted = false;
         }
         async void loadLastURL() {
-            String url = await SecureStorage.GetAsync("lastURL");
+            String url = null;
+            try
+            {
+                url = await SecureStorage.GetAsync("lastURL");
+            }
+            catch
+            {
+            }
             if (!String.IsNullOrEmpty(url))
             {
                 webView.Source = url;
@@ -112,8 +119,16 @@ namespace BelmeMex.Views
             if (IsHomePage(e.Url) && !sessionLoginAttempeted)
             {
                 sessionLoginAttempeted = true;
-                String username = await SecureStorage.GetAsync("Username");
-                String password = await SecureStorage.GetAsync("Password");
+                String username = null;
+                String password = null;
+                try
+                {
+                    username = await SecureStorage.GetAsync("Username");
+                    password = await SecureStorage.GetAsync("Password");
+                }
+                catch
+                {
+                }
                 if (!String.IsNullOrEmpty(username) && !String.IsNullOrEmpty(password))
                 {
                     // Serializing each value gives a quoted, escaped JavaScript string literal, so

@@ -179,16 +179,14 @@ namespace BelmeMex.Views
             // Iterate over the components
             foreach (string component in components)
             {
-                // Split each component by ":" delimiter
-                string[] keyValue = component.Split(':');
+                // Split each component at its first ":" delimiter, so a value may hold ':' too
+                string[] keyValue = component.Split(new[] { ':' }, 2);
 
                 // Check if the component has key-value pair
                 if (keyValue.Length == 2)
                 {
                     // Extract key and value
                     string key = keyValue[0];
-                    // A value that contains ':' splits into more than two parts, so it is skipped
-                    // and the field keeps its old text.
                     string value = keyValue[1];
 
                     // Check for specific keys
