@@ -59,9 +59,11 @@ namespace BelmeMex.Tests
                 return Task.FromResult("null");
             };
 
-            webView.Source = "https://portal.example/Home";
-            webView.Source = "https://portal.example/Home/Index";
-            await WaitUntil(() => scripts.Count > 0);
+            RunAndSettle(() =>
+            {
+                webView.Source = "https://portal.example/Home";
+                webView.Source = "https://portal.example/Home/Index";
+            });
             string script = Assert.Single(scripts);
             Assert.Contains("UserName", script);
             Assert.Contains("value=" + JsonSerializer.Serialize("demo\"user"), script);

@@ -44,12 +44,19 @@ namespace BelmeMex.Tests
                 Directory.Delete(storageDir, true);
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             output.GetStringBuilder().Clear();
-            var context = new StartContext();
+            RunAndSettle(() => new MainActivity().PerformCreate(null));
+            return Application.Current;
+        }
+
+        /// <summary>Runs the action as the UI thread would, and returns once the async void work it began is done.</summary>
+        public static void RunAndSettle(Action action)
+        {
+            var context = new UiContext();
             var previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(context);
             try
             {
-                new MainActivity().PerformCreate(null);
+                action();
             }
             finally
             {
@@ -57,14 +64,13 @@ namespace BelmeMex.Tests
             }
             if (!SpinWait.SpinUntil(() => context.Idle, 10000))
                 throw new TimeoutException();
-            return Application.Current;
         }
 
         /// <summary>
-        /// Plays the UI thread's context for a start: counts the async void work it begins (such as
-        /// reading storage, then loading the WebView), so Start returns once that work is done.
+        /// Plays the UI thread's context: counts the async void work begun under it (such as reading
+        /// storage, then loading the WebView), so RunAndSettle can wait until that work is done.
         /// </summary>
-        class StartContext : SynchronizationContext
+        class UiContext : SynchronizationContext
         {
             int pending;
 
