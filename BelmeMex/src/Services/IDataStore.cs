@@ -4,9 +4,9 @@ using BelmeMex.Model;
 
 namespace BelmeMex.Services
 {
-   public interface IDataStore<NewItemPage> 
+   public interface IDataStore<T>
     {
-        Task<bool> AddItemAsync(NewItemPage item);
-        Task<IEnumerable<NewItemPage>> GetItemsAsync(bool forceRefresh = false);
+        Task<bool> AddItemAsync(T item);
+        Task<IEnumerable<T>> GetItemsAsync(bool forceRefresh = false);
     }
 }
