@@ -99,14 +99,14 @@ namespace BelmeMex.Services
             {
                 string str = await response.Content.ReadAsStringAsync();
 
-                var employess = JsonSerializer.Deserialize<List<NewItemPage>>(str);
+                var organizations = JsonSerializer.Deserialize<List<NewItemPage>>(str);
 
                 items.Clear();
-                if (employess.Count > 0)
+                if (organizations.Count > 0)
                 {
-                    foreach (NewItemPage users in employess)
+                    foreach (NewItemPage organization in organizations)
                     {
-                        items.Add(users);
+                        items.Add(organization);
                     }
                 }
 
