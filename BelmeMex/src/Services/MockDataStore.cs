@@ -13,7 +13,7 @@ namespace BelmeMex.Services
     public class MockDataStore : IDataStore<NewItemPage>
     {
         readonly List<NewItemPage> items;
-        HttpClient httpClient;
+        readonly HttpClient httpClient = new HttpClient();
 
         public MockDataStore()
         {
@@ -22,8 +22,6 @@ namespace BelmeMex.Services
 
         public async Task<bool> AddItemAsync(NewItemPage item)
         {
-            httpClient = httpClient ?? new HttpClient();
-
             string url = Utilities.OrgUrl + "/add_organization";
 
             var request = new HttpRequestMessage(HttpMethod.Post, url);
@@ -54,8 +52,6 @@ namespace BelmeMex.Services
 
         public async Task<bool> AddLoginItemAsync(NewLoginPage newLoginPageitem)
         {
-            httpClient = httpClient ?? new HttpClient();
-
             string url = Utilities.LoginUrl + "/login";
 
             var request = new HttpRequestMessage(HttpMethod.Post, url);
@@ -88,8 +84,6 @@ namespace BelmeMex.Services
         public async Task<IEnumerable<NewItemPage>> GetItemsAsync(bool forceRefresh = false)
         {
             await Task.Delay(100);
-
-            httpClient = httpClient ?? new System.Net.Http.HttpClient();
 
             var request = new HttpRequestMessage(HttpMethod.Get, Utilities.OrgUrl + "/get_organization");
             request.Headers.Add("email", "user@mail.example");
